@@ -9,10 +9,9 @@ namespace OverlayTextImage
     {
         private Brush brush = new SolidColorBrush(System.Windows.Media.Colors.Yellow);
         /// <summary>
-        /// Stays default(Color), with all channels zero, until a slider moves, while the brush
-        /// starts out Yellow.
+        /// Starts out Yellow, as the brush and the square do, until a slider moves.
         /// </summary>
-        Color Colorcurrent;
+        Color Colorcurrent = System.Windows.Media.Colors.Yellow;
         public ColorsDialog()
         {
             InitializeComponent();
