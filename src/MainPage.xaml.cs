@@ -161,8 +161,14 @@ namespace OverlayTextImage
             if (saveFileDialog1.ShowDialog() == true)
             {
                 System.IO.Stream fileStream = saveFileDialog1.OpenFile();
-                videoCaptureControl1.Snapshot(fileStream);
-                fileStream.Close();
+                try
+                {
+                    videoCaptureControl1.Snapshot(fileStream);
+                }
+                finally
+                {
+                    fileStream.Close();
+                }
             }
         }
 
