@@ -183,8 +183,12 @@ namespace OverlayTextImage
 
         private void clrDialog_Closed(object sender, EventArgs args)
         {
-            // Closed fires however the dialog is closed and DialogResult is not checked, so the
-            // current slider colour is applied every time.
+            // Closed fires however the dialog is closed; only OK sets DialogResult true, and any
+            // other close (the close button, CTRL+SHIFT+F4) leaves the colours as they were.
+            if (clrDialog.DialogResult != true)
+            {
+                return;
+            }
             if (bIsSetTextColor == true)
             {
                 if (_bSetTextColor == true)
