@@ -54,8 +54,8 @@ namespace OverlayTextImage
                 // no devices the index stays -1.
                 comboBox1.SelectedIndex = 0;
             }
-            int auidodevicecount = videoCaptureControl1.GetAudioDeviceCount();
-            for (int i = 0; i < auidodevicecount; i++)
+            int audiodevicecount = videoCaptureControl1.GetAudioDeviceCount();
+            for (int i = 0; i < audiodevicecount; i++)
             {
                 comboBox2.Items.Add(videoCaptureControl1.GetAudioDeviceName(i));
             }
@@ -63,8 +63,8 @@ namespace OverlayTextImage
             {
                 comboBox2.SelectedIndex = 0;
             }
-            int _videoformatcount = videoCaptureControl1.GetVideoFormatCount();
-            for (int i = 0; i < _videoformatcount; i++)
+            int videoformatcount = videoCaptureControl1.GetVideoFormatCount();
+            for (int i = 0; i < videoformatcount; i++)
             {
                 comboBox3.Items.Add(videoCaptureControl1.GetVideoFormatName(i));
             }
