@@ -143,14 +143,12 @@ namespace OverlayTextImage
 
         private void comboBox3_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            int t = comboBox3.SelectedIndex;
-            videoCaptureControl1.SetVideoFormat(t);
+            videoCaptureControl1.SetVideoFormat(comboBox3.SelectedIndex);
         }
 
         private void comboBox1_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            int t = comboBox1.SelectedIndex;
-            videoCaptureControl1.SetVideoDevice(t);
+            videoCaptureControl1.SetVideoDevice(comboBox1.SelectedIndex);
         }
 
         private void button8_Click(object sender, RoutedEventArgs e)
@@ -235,8 +233,7 @@ namespace OverlayTextImage
 
         private void button13_Click(object sender, RoutedEventArgs e)
         {
-            WriteableBitmap wb = videoCaptureControl1.SnapshotToBitmap();
-            image1.Source = wb;
+            image1.Source = videoCaptureControl1.SnapshotToBitmap();
         }
 
         private void cboScrollingStyle_SelectionChanged(object sender, SelectionChangedEventArgs e)
